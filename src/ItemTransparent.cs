@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class ItemTransparent : MonoBehaviour {
+    void OnTriggerEnter(Collider other)
+    {
+        if (!other.CompareTag("Item"))
+            return;
+
+        // Item colliders sit on a child; the SetMaterial component lives on the parent.
+        SetMaterial setMaterial = other.transform.parent.GetComponent<SetMaterial>();
+        if (setMaterial == null)
+            return;
+
+        // Turned on while the item is inside this trigger and off when it leaves.
+        setMaterial.SetSpecialMaterial(true);
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        if (!other.CompareTag("Item"))
+            return;
+
+        SetMaterial setMaterial = other.transform.parent.GetComponent<SetMaterial>();
+        if (setMaterial == null)
+            return;
+
+        setMaterial.SetSpecialMaterial(false);
+    }
+}
