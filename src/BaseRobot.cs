@@ -267,15 +267,6 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
         return closestHole != null;
     }
 
-    public void InstantiateBlackHoleAvatar(string assetName)
-    {
-        var avatarPrefabs = Resources.Load<GameObject>("BlackHoles/BlackHole/" + assetName);
-        GameObject avatarPrefab = Instantiate(avatarPrefabs);
-        avatarPrefab.transform.SetParent(avatarObj.transform);
-        avatarPrefab.transform.localPosition = Vector3.zero;
-        avatarPrefab.transform.localScale = Vector3.one;
-    }
-
     /// <summary>
     /// Base robots revive in place after RespawnTime seconds instead of being removed.
     /// </summary>

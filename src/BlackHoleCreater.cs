@@ -151,6 +151,7 @@ public class BlackHoleCreater : MonoBehaviour
         var avatarData = GameDataSet.Instance.GetAvatarData(PlayerCharacter.Instance.CurrentAvatar);
         // Removed before enemies are created so no enemy shares the player's avatar.
         validAvatarContainer.Remove(avatarData.InGameAssetName);
+        randomAvatarContainer.Remove(avatarData.InGameAssetName);
         player.InstantiateBlackHoleAvatar(avatarData);
         player.isPlayer = true;
         roundTimer.uiCamera = player.uiCamera;

@@ -162,9 +162,9 @@ public class LevelItemManager : MonoBehaviour {
     }
 
     public void RemoveUnusedItem() {
-		// Indices are removed front to back, so each removal shifts the later ones; the list must
-		// be ordered for this.
-		for(int i = removedIndex.Count, j = 0; j < i; j++){
+		// Indices are removed from the last down, so no removal shifts the ones still to come; the
+		// list must be ordered for this.
+		for(int j = removedIndex.Count - 1; j >= 0; j--){
 			elementContainer.RemoveAt(removedIndex[j]);
 		}
 	}

@@ -1,0 +1,12 @@
+public enum AdCategory
+{
+    Reward,
+    PauseGame,
+    ChangeFlag,
+    ExitGame,
+    MainMenuBanner,
+    BackGame,
+    LevelFailed,
+    LevelComplete,
+    Revive,
+}

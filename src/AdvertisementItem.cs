@@ -1,0 +1,7 @@
+using Gravity.ColorRoad;
+
+public class AdvertisementItem
+{
+    public string AdSceneID;
+    public AdsType ItemAdsType;
+}

@@ -1,0 +1,4 @@
+public class AvatarData
+{
+    public string InGameAssetName;
+}

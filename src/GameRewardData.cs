@@ -1,0 +1,5 @@
+public class GameRewardData
+{
+    public int CurrencyReward;
+    public int ExperienceReward;
+}

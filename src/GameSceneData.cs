@@ -1,0 +1,4 @@
+public class GameSceneData
+{
+    public string SceneName;
+}

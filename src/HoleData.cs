@@ -1,0 +1,5 @@
+public class HoleData
+{
+    public float HoleScale;
+    public float MoveSpeed;
+}

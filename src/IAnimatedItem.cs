@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IAnimatedItem
+{
+    Animator CurrentAnimator { get; }
+}

@@ -1,0 +1,4 @@
+public interface IPositionMonitorTarget
+{
+    PositionMonitorTargetType MonitorType { get; }
+}

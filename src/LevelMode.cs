@@ -1,0 +1,6 @@
+public enum LevelMode
+{
+    Normal,
+    Solo,
+    BattleRoyale,
+}

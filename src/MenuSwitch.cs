@@ -1,0 +1,9 @@
+public enum MenuSwitch
+{
+    None,
+    DeathMenu,
+    ReadyMenu,
+    AlarmMenu,
+    GameOverMenu,
+    WinnerEffect,
+}

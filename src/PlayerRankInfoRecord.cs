@@ -1,0 +1,6 @@
+public class PlayerRankInfoRecord
+{
+    public int mode;
+    public int rankExpReward;
+    public int rankCurrencyReward;
+}

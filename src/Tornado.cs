@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Tornado : MonoBehaviour
+{
+    public int startLevel;
+}
