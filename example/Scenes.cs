@@ -41,7 +41,7 @@ public static class Scenes
         ScreenManagerEx.Instance.PushState("MainMenu");
     }
 
-    static void Level(bool solo, bool royale)
+    public static void Level(bool solo, bool royale)
     {
         LevelItemManager manager = Add<LevelItemManager>("LevelItemManager");
         manager.medal = Child(manager.gameObject, "Medal");
@@ -70,7 +70,7 @@ public static class Scenes
             ItemInfo item = Item<ItemInfo>(Child(null, "Item" + i), new Vector3(i % 8 * 30 - 105, 0, i / 8 * 50 - 100));
             item.robotRequireSize = 1 + i % 3;
             item.lowPolyLevel = i % 3 == 0 ? 3 : 0;
-            item.reviveInRoyaleMode = i % 4 == 0;
+            item.reviveInRoyaleMode = royale && i % 4 == 0;
         }
 
         GameObject road = Child(null, "HumanRoad");

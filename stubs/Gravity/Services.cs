@@ -30,9 +30,14 @@ namespace Gravity.ColorRoad
         /// </summary>
         public readonly List<string> shownAds = new List<string>();
 
+        /// <summary>
+        /// Whether the network has a reward video to show; it has unless a test says otherwise.
+        /// </summary>
+        public bool rewardVideoAvailable = true;
+
         public bool IsRewardVideoAvailable(string adSceneId)
         {
-            return true;
+            return rewardVideoAvailable;
         }
 
         /// <summary>
