@@ -230,6 +230,8 @@ public class GameMenuViewModel : BindableMonoBehaviour
 
     void ReturnHomeTown()
     {
+        // Called from the pause box too, so time is resumed or the next scene would stay frozen.
+        Time.timeScale = 1;
         CloseBanner();
         SceneLoaderManager.LoadScene("MainMenu");
     }

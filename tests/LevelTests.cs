@@ -35,9 +35,11 @@ public class LevelTests
         Play.Run(2);
         Assert.NotEqual(round, menu.RoundTime);
 
+        menu.PauseGame.Execute();
         menu.BackMainMenu.Execute();
         Engine.Step(Play.Frame);
         Assert.NotNull(BindingManager.Instance.GetSource(MainMenuViewModel.BindName));
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]

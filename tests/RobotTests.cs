@@ -126,6 +126,26 @@ public class RobotTests
     }
 
     [Fact]
+    public void RoyaleRobotPrefersThePlayerUnlessTwoRobotsChaseIt()
+    {
+        BattleRoyaleRobot robot = null;
+        PlayerController other = null;
+        Lab(true, () =>
+        {
+            robot = Hole<BattleRoyaleRobot>("Robot", 0);
+            robot.enabled = false;
+            Hole<PlayerController>("Tester", 5).isPlayer = true;
+            other = Hole<PlayerController>("Other", -3);
+        });
+        robot.holeSize = 2;
+
+        Assert.True(((PlayerController)Play.Call(robot, "FindClosestHole", true, 100f)).isPlayer);
+        BattleRoyaleRobot.nbTargetPlayer = 2;
+        Assert.Same(other, Play.Call(robot, "FindClosestHole", true, 100f));
+        Assert.Null(Play.Call(robot, "FindClosestHole", true, 4f));
+    }
+
+    [Fact]
     public void RobotStartsAtLevelOneRaisesAStalledItemAndRevivesAfterFourSeconds()
     {
         ItemInfo item = null;
