@@ -71,8 +71,7 @@ namespace UnityEngine
         /// </summary>
         public static void Reset()
         {
-            foreach (GameObject root in SceneObjects().Where(go => go.transform.parent == null).ToList())
-                Destroy(root);
+            Unload();
             coroutines.Clear();
             pendingLoads.Clear();
             pendingAwake.Clear();
@@ -91,11 +90,7 @@ namespace UnityEngine
             pendingLoads.Clear();
             foreach (KeyValuePair<string, bool> load in loads)
             {
-                if (!load.Value)
-                {
-                    foreach (GameObject root in SceneObjects().Where(go => go.transform.parent == null).ToList())
-                        Destroy(root);
-                }
+                if (!load.Value) Unload();
                 Action content;
                 if (scenes.TryGetValue(load.Key, out content))
                     Hold(content);
@@ -128,6 +123,12 @@ namespace UnityEngine
         internal static void LoadScene(string name, bool additive)
         {
             pendingLoads.Add(new KeyValuePair<string, bool>(name, additive));
+        }
+
+        static void Unload()
+        {
+            foreach (GameObject root in SceneObjects().Where(go => go.transform.parent == null).ToList())
+                Destroy(root);
         }
 
         internal static IEnumerable<GameObject> SceneObjects()
