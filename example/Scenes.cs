@@ -61,14 +61,16 @@ public static class Scenes
         Add<FollowBlackHoleMenuViewModel>("FollowBlackHoleMenuViewModel");
         RoundTimer timer = Add<RoundTimer>("RoundTimer");
         timer.roundTime = 60;
-        Add<KillZone>("KillZone").gameObject.AddComponent<Collider>();
+        // Under the whole arena, where swallowed items fall.
+        Zone<KillZone>("KillZone", new Vector3(0, -10, 0), new Vector3(300, 10, 300));
 
-        // Items on a grid; every third is low-poly until a hole reaches level 3, every fourth comes
-        // back in battle royale, and the bigger ones need bigger robots.
+        // Items on a grid; every third is low-poly until the player reaches level 3, every fourth
+        // comes back in battle royale, and the bigger ones need bigger holes and are worth more.
         for (int i = 0; i < 40; i++)
         {
             ItemInfo item = Item<ItemInfo>(Child(null, "Item" + i), new Vector3(i % 8 * 30 - 105, 0, i / 8 * 50 - 100));
-            item.robotRequireSize = 1 + i % 3;
+            item.robotRequireSize = item.eatLevel = 1 + i % 3;
+            item.score = item.eatLevel * 10;
             item.lowPolyLevel = i % 3 == 0 ? 3 : 0;
             item.reviveInRoyaleMode = royale && i % 4 == 0;
         }
@@ -77,6 +79,8 @@ public static class Scenes
         for (int i = 0; i < 4; i++)
             Child(road, "RoadPoint" + i).transform.position = new Vector3(i * 20 - 30, 0, 120);
         Engine.RunContextMenu(road.AddComponent<HumanRoadPositions>(), "GetPositions");
+        // Pedestrians seen through where the road passes between the buildings.
+        Zone<ItemTransparent>("SeeThroughZone", new Vector3(0, 0, 120), new Vector3(20, 4, 10));
         HumanRevive humans = road.AddComponent<HumanRevive>();
         humans.itemPrefabs = new[] { Pedestrian() };
         humans.reviveTime = 5;
@@ -127,22 +131,34 @@ public static class Scenes
     /// </summary>
     public static T Item<T>(GameObject go, Vector3 position) where T : ItemInfo
     {
-        go.transform.position = position;
         go.AddComponent<Rigidbody>();
         GameObject body = Child(go, "Body");
+        go.transform.position = position;
         body.tag = "Item";
         body.AddComponent<Collider>();
-        body.AddComponent<Renderer>().sharedMaterial = new Material("Normal");
+        body.AddComponent<Renderer>().sharedMaterial = new Material("LowPoly");
         go.AddComponent<SetMaterial>().specialMaterial = new Material("SeeThrough");
         T item = go.AddComponent<T>();
-        item.lowpassMaterial = new Material("LowPoly");
+        item.lowpassMaterial = new Material("Normal");
         return item;
+    }
+
+    static void Zone<T>(string name, Vector3 position, Vector3 size) where T : Component
+    {
+        BoxCollider box = Add<T>(name).gameObject.AddComponent<BoxCollider>();
+        box.transform.position = position;
+        box.size = size;
+        box.isTrigger = true;
     }
 
     public static GameObject Pedestrian()
     {
         GameObject prefab = Engine.Prefab("Pedestrian");
-        Item<RevivableItemInfo>(prefab, Vector3.zero).isRevivable = true;
+        RevivableItemInfo pedestrian = Item<RevivableItemInfo>(prefab, Vector3.zero);
+        pedestrian.isRevivable = true;
+        pedestrian.eatLevel = 1;
+        pedestrian.score = 10;
+        pedestrian.walkSpeed = 2;
         prefab.GetComponentInChildren<Collider>().gameObject.AddComponent<Animator>();
         return prefab;
     }
@@ -155,6 +171,7 @@ public static class Scenes
         GameObject prefab = Engine.Prefab(name);
         T hole = prefab.AddComponent<T>();
         hole.holeCollider = prefab.AddComponent<SphereCollider>();
+        hole.holeCollider.isTrigger = true;
         hole.blackHolePic = Child(prefab, "BlackHolePic");
         hole.pipe = Child(prefab, "Pipe");
         hole.directionFlag = Child(prefab, "DirectionFlag");

@@ -67,6 +67,7 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
     protected override void InitilizeLevelInfo()
     {
         currentLevel = 1;
+        experience = 0;
         expImage.fillAmount = 0;
         levelUpEffect.Stop();
         holeItemData = GameDataSet.Instance.GetHoleData(currentLevel);

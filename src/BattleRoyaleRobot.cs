@@ -214,11 +214,24 @@ public class BattleRoyaleRobot : BaseRobot
 
 
     /// <summary>
-    /// Unlike the base robot, battle royale robots never revive; they leave the registry and the
-    /// scene.
+    /// A robot that dies or leaves with its scene while chasing the player drops the chase here;
+    /// the player may already be destroyed with the scene, so only the reference is checked.
+    /// </summary>
+    private void OnDestroy()
+    {
+        if (!ReferenceEquals(targetHole, null) && targetHole.isPlayer)
+        {
+            nbTargetPlayer--;
+        }
+    }
+
+    /// <summary>
+    /// Unlike the base robot, battle royale robots never revive; they give back the medal and leave
+    /// the registry and the scene.
     /// </summary>
     public override void ItemDie()
     {
+        LevelItemManager.Instance.DettachMedal(this);
         LevelItemManager.Instance.UnregisterHole(this);
         EnemyPositionMonitor.Instance.RemoveTarget(this);
         Destroy(gameObject);

@@ -67,6 +67,8 @@ public class ItemInfo : MonoBehaviour, IItemsDataInfo, IEqualityComparer, IEqual
 
         unlocked = CheckUnlock(itemId);
         LevelItemManager.Instance.RegisterElement(this);
+        // Set rather than added: a revived item is in the registry already.
+        ItemsDataInfoGetter.Instance.itemsDataInfoDictionary[GetComponentInChildren<Collider>()] = this;
 
         isDead = false;
         isFalling = false;
@@ -140,6 +142,10 @@ public class ItemInfo : MonoBehaviour, IItemsDataInfo, IEqualityComparer, IEqual
         isDead = true;
         // Counts as eaten towards level progress even if the item falls into a kill zone.
         LevelItemManager.Instance.UnregisterElement(this);
+
+        if (isRevivable) {
+            (FindObjectOfType(typeof(HumanRevive)) as HumanRevive).StartTiming();
+        }
 
         if (!reviveInRoyaleMode) {
             Destroy(gameObject);

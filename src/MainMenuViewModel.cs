@@ -802,8 +802,8 @@ public class MainMenuViewModel : BindableMonoBehaviour
 
             ExpProgress = PlayerCharacter.Instance.PlayerMsg.CurrentLevelExp / PlayerCharacter.Instance.NextLevelExp;
 
-            // Reward converted into a fraction of the next level's requirement.
-            aimAscend = RewardGetter.Instance.rankInfoRecord.rankCurrencyReward / PlayerCharacter.Instance.NextLevelExp;
+            // Experience reward converted into a fraction of the next level's requirement.
+            aimAscend = RewardGetter.Instance.rankInfoRecord.rankExpReward / PlayerCharacter.Instance.NextLevelExp;
 
             // After the swap, ExpProgress holds the value before the reward and aimAscend holds
             // the target that ExpAscendEffect eases toward.

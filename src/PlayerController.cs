@@ -1,9 +1,12 @@
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// A hole: registers with the level on start, takes the size and speed of its current level from
-/// the hole table, and can die, revive and carry the medal.
+/// the hole table, swallows the items and smaller holes it touches, gains their experience and
+/// grows, and can die, revive and carry the medal. The player's hole follows the input axes.
 /// </summary>
 public class PlayerController : MonoBehaviour
 {
@@ -15,6 +18,15 @@ public class PlayerController : MonoBehaviour
     public float originalHoleSize = 1;
     public float moveSpeed;
     public HoleData holeItemData;
+    //玩家被吞食后复活的倒计时
+    public int reviveTime = 4;
+    //本局得到的经验
+    public int score;
+    //升到下一级已有的经验
+    protected int experience;
+    //本局吞食的黑洞
+    private List<string> killNames = new List<string>();
+    private bool royaleStatisticShown;
 
     public Image expImage;
     public ParticleSystem levelUpEffect;
@@ -51,8 +63,151 @@ public class PlayerController : MonoBehaviour
         InitilizeLevelInfo();
     }
 
+    /// <summary>
+    /// The player's hole, while alive, moves by the axes at moveSpeed within the arena, facing
+    /// where it goes.
+    /// </summary>
     protected virtual void OnUpdate()
     {
+        if (!isPlayer || isDead)
+            return;
+
+        Vector3 dir = new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"));
+        if (dir.sqrMagnitude == 0)
+            return;
+
+        Vector3 targetPos = transform.position + dir * (moveSpeed * Time.deltaTime);
+        targetPos.x = Mathf.Clamp(targetPos.x, -142, 142);
+        targetPos.z = Mathf.Clamp(targetPos.z, -142, 142);
+        transform.position = targetPos;
+        transform.forward = dir;
+    }
+
+    /// <summary>
+    /// An item at or below this level that starts falling is swallowed; a smaller live hole is
+    /// swallowed and dies.
+    /// </summary>
+    void OnTriggerEnter(Collider other)
+    {
+        if (isDead)
+            return;
+
+        IItemsDataInfo item;
+        if (ItemsDataInfoGetter.Instance.itemsDataInfoDictionary.TryGetValue(other, out item))
+        {
+            if (item.GetItemLevel() <= currentLevel && item.StartFallDown(gameObject.layer))
+            {
+                AddExperience(item.GetRewardExp());
+                if (isPlayer)
+                    GameMenuViewModel.Instance.AddEatCount();
+            }
+            return;
+        }
+
+        PlayerController prey = other.GetComponent<PlayerController>();
+        if (prey == null || prey.isDead || prey.HoleSize >= holeSize)
+            return;
+
+        AddExperience(GameDataSet.Instance.GetHoleData(prey.currentLevel).Experience);
+        killNames.Add(prey.playerName);
+        prey.ItemDie();
+
+        LevelItemManager levelItemManager = LevelItemManager.Instance;
+        if (levelItemManager.LevelMode != LevelMode.BattleRoyale)
+        {
+            if (prey.isPlayer)
+                prey.StartCoroutine(prey.DeathCountDown(playerName));
+            return;
+        }
+
+        BattleRoyaleViewModel.Instance.ShowKillInfo(playerName, prey.playerName);
+        if (prey.isPlayer)
+        {
+            // 玩家不再复活，排名是还剩下的黑洞数
+            prey.EnterRoyaleStatistic();
+            levelItemManager.UnregisterHole(prey);
+        }
+        ScoreViewModel.Instance.RemoveBlackHoleInfo(prey.playerName);
+
+        PlayerController player = ScoreViewModel.Instance.player;
+        if (levelItemManager.holesContainer.Count == 1 && levelItemManager.holesContainer[0] == player)
+        {
+            GameMenuViewModel.Instance.ShowWinnerEffect();
+            player.EnterRoyaleStatistic(1);
+        }
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        IItemsDataInfo item;
+        if (ItemsDataInfoGetter.Instance.itemsDataInfoDictionary.TryGetValue(other, out item))
+            item.StopFallDown(gameObject.layer);
+    }
+
+    /// <summary>
+    /// Experience fills the level's need (HoleData.Experience) and levels the hole up, to the top
+    /// level at most; the score board then ranks the holes.
+    /// </summary>
+    void AddExperience(int exp)
+    {
+        score += exp;
+        experience += exp;
+        while (experience >= holeItemData.Experience && GameDataSet.Instance.holeDataDictionary.ContainsKey(currentLevel + 1))
+        {
+            experience -= holeItemData.Experience;
+            LevelUp();
+        }
+        expImage.fillAmount = (float)experience / holeItemData.Experience;
+        ScoreViewModel.Instance.UpdateBlackHoleInfo(playerName, currentLevel, score);
+    }
+
+    /// <summary>
+    /// Picture, pipe and collider grow by the new level's hole scale over the old one, so a robot
+    /// keeps its 0.67.
+    /// </summary>
+    void LevelUp()
+    {
+        currentLevel++;
+        HoleData nextData = GameDataSet.Instance.GetHoleData(currentLevel);
+        float grow = nextData.HoleScale / holeItemData.HoleScale;
+        holeItemData = nextData;
+        blackHolePic.transform.localScale = blackHolePic.transform.localScale * grow;
+        pipe.transform.localScale = pipe.transform.localScale * grow;
+        holeSize *= grow;
+        holeCollider.radius = holeSize;
+        moveSpeed = holeItemData.MoveSpeed;
+        levelUpEffect.Play();
+
+        if (isPlayer)
+            LevelItemManager.Instance.OnPlayerLevelChange(currentLevel);
+    }
+
+    /// <summary>
+    /// The player swallowed in the city or solo mode: the death menu counts reviveTime seconds
+    /// down, then the hole comes back.
+    /// </summary>
+    IEnumerator DeathCountDown(string killerName)
+    {
+        GameMenuViewModel.Instance.ShowDeathMenu(killerName);
+        for (int second = reviveTime; second > 0; second--)
+        {
+            GameMenuViewModel.Instance.UpdateDeathTime(second);
+            yield return new WaitForSeconds(1);
+        }
+        GameMenuViewModel.Instance.HideDeathMenu();
+        ItemRevive();
+    }
+
+    /// <summary>
+    /// The player's battle royale result, once a match: the holes it swallowed, and the rank
+    /// (0: the holes left).
+    /// </summary>
+    public void EnterRoyaleStatistic(int rank = 0)
+    {
+        if (royaleStatisticShown)
+            return;
+        royaleStatisticShown = true;
+        BattleRoyaleViewModel.Instance.OnEnterRoyaleStatistic(string.Join(", ", killNames), rank);
     }
 
     /// <summary>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Gravity.DataBinding;
 using UnityEngine;
 
@@ -95,5 +97,47 @@ public class ScoreViewModel : BindableMonoBehaviour
         PlayerName = name;
         PlayerLevel = level;
         PlayerScore = score;
+    }
+
+    /// <summary>
+    /// Updates the hole's row, ranks the rows by score (rank 1 the highest), the player's own line
+    /// too, and gives the medal to the rank-1 hole.
+    /// </summary>
+    public void UpdateBlackHoleInfo(string name, int level, int score)
+    {
+        BlackHoleInfo info = FindRow(name);
+        info.Level = level;
+        info.Score = score;
+
+        List<BlackHoleInfo> ranked = blackHoleList.OrderByDescending(row => row.Score).ToList();
+        for (int i = 0; i < ranked.Count; i++)
+        {
+            ranked[i].Rank = i + 1;
+        }
+
+        if (player != null && name == player.playerName)
+        {
+            SetPlayerInfo(name, level, score);
+        }
+
+        LevelItemManager.Instance.UpdateTopHoleMedal(ranked[0].Name);
+    }
+
+    /// <summary>
+    /// A hole that leaves the battle royale for good leaves the board too.
+    /// </summary>
+    public void RemoveBlackHoleInfo(string name)
+    {
+        blackHoleList.Remove(FindRow(name));
+    }
+
+    public int GetRank(string name)
+    {
+        return FindRow(name).Rank;
+    }
+
+    BlackHoleInfo FindRow(string name)
+    {
+        return blackHoleList.First(row => row.Name == name);
     }
 }

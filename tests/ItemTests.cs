@@ -44,23 +44,33 @@ public class ItemTests
         seeThrough.SendMessage("OnTriggerEnter", collider, SendMessageOptions.RequireReceiver);
         Assert.Equal("SeeThrough", collider.GetComponent<Renderer>().sharedMaterial.name);
         seeThrough.SendMessage("OnTriggerExit", collider, SendMessageOptions.RequireReceiver);
-        Assert.Equal("Normal", collider.GetComponent<Renderer>().sharedMaterial.name);
+        Assert.Equal("LowPoly", collider.GetComponent<Renderer>().sharedMaterial.name);
     }
 
     [Fact]
-    public void PedestriansFillTheRoadInChildOrderAndRespawnAfterTheirTime()
+    public void PedestriansWalkTheRoadInChildOrderAndASwallowedOneComesBackAfterItsTime()
     {
+        Play.Load("SoloMode");
         Transform[] road = Play.Find<HumanRoadPositions>().humanRoadPointsPositions;
         Assert.Equal(new[] { "RoadPoint0", "RoadPoint1", "RoadPoint2", "RoadPoint3" }, road.Select(t => t.name));
         RevivableItemInfo[] walkers = LevelItemManager.Instance.elementContainer.OfType<RevivableItemInfo>().ToArray();
         Assert.Equal(3, walkers.Length);
-        Assert.All(walkers, w => Assert.Equal(w.theNextRoadPointIndex, (System.Array.FindIndex(road, t => t.position == w.transform.position) + 1) % 4));
+        RevivableItemInfo walker = walkers.First(w => w.theNextRoadPointIndex != 0);
+        int next = walker.theNextRoadPointIndex;
+        Play.Run(10.1f);
+        Assert.Equal((next + 1) % 4, walker.theNextRoadPointIndex);
+        Assert.InRange((walker.transform.position - road[next].position).sqrMagnitude, 0, 0.1f);
 
-        Play.Find<HumanRevive>().StartTiming();
-        Play.Run(4.9f);
+        // The player's hole swallows it and leaves the road.
+        PlayerController player = ScoreViewModel.Instance.player;
+        player.transform.position = walker.transform.position;
+        Engine.Step(Play.Frame);
+        player.transform.position = Vector3.zero;
+        Play.Run(1.5f);
+        Assert.True(walker == null);
+        Assert.Equal(2, LevelItemManager.Instance.elementContainer.OfType<RevivableItemInfo>().Count());
+        Play.Run(4.7f);
         Assert.Equal(3, LevelItemManager.Instance.elementContainer.OfType<RevivableItemInfo>().Count());
-        Play.Run(0.2f);
-        Assert.Equal(4, LevelItemManager.Instance.elementContainer.OfType<RevivableItemInfo>().Count());
     }
 
     [Fact]

@@ -18,6 +18,7 @@ public class LevelTests
     public void PauseStopsTimeContinueResumesAndBackReturnsToTheMainMenu()
     {
         Play.Load("City");
+        Play.Run(3.5f);
         GameMenuViewModel menu = GameMenuViewModel.Instance;
         GameObject camera = menu.uiCamera;
 
@@ -43,102 +44,129 @@ public class LevelTests
     }
 
     [Fact]
-    public void HudShowsItsMenusAndTheRoundTimerEndsTheRound()
+    public void RoundCountsReadyTimeAndAlarmThenSettlesAndTheSwallowedPlayerRevives()
     {
-        Play.Load("SoloMode");
+        Play.Load("City");
         GameMenuViewModel menu = GameMenuViewModel.Instance;
+        PlayerController player = ScoreViewModel.Instance.player;
+        Assert.Equal(MenuSwitch.ReadyMenu, menu.MenuSwitcher);
+        Assert.Equal(3, menu.ReadyTime);
+        Play.Run(2.1f);
+        Assert.Equal(1, menu.ReadyTime);
+        Assert.False(menu.IsReady);
+        Play.Run(1);
+        Assert.True(menu.IsReady);
+        Assert.Equal(MenuSwitch.None, menu.MenuSwitcher);
+        Assert.Equal("01:00", menu.RoundTime);
 
-        menu.AddEatCount();
-        Assert.Equal(1, menu.EatCount);
-        menu.ShowDeathMenu("Bob");
+        // A robot bigger than the player runs into it.
+        BaseRobot robot = LevelItemManager.Instance.holesContainer.OfType<BaseRobot>().First();
+        robot.holeSize = 5;
+        robot.transform.position = player.transform.position;
+        Engine.Step(Play.Frame);
+        Assert.True(player.IsDead);
         Assert.Equal(MenuSwitch.DeathMenu, menu.MenuSwitcher);
-        Assert.Equal("<color=red>Bob</color>吞食了你", menu.KillerName);
-        Assert.False(menu.uiCamera.activeSelf);
-        menu.UpdateDeathTime(3);
-        Assert.True(menu.deathParticle.isPlaying);
-        menu.deathParticle.Stop();
-        menu.UpdateDeathTime(3);
-        Assert.False(menu.deathParticle.isPlaying);
-        menu.HideDeathMenu();
+        Assert.Equal("<color=red>" + robot.playerName + "</color>吞食了你", menu.KillerName);
+        Assert.Equal(4, menu.DeathTime);
+        Play.Run(3.1f);
+        Assert.Equal(1, menu.DeathTime);
+        Play.Run(1.2f);
+        Assert.False(player.IsDead);
         Assert.Equal(MenuSwitch.None, menu.MenuSwitcher);
         Assert.True(menu.uiCamera.activeSelf);
 
-        menu.ShowReadyMenu();
-        menu.UpdateReadyTime(2);
-        Assert.Equal(MenuSwitch.ReadyMenu, menu.MenuSwitcher);
-        Assert.True(menu.readyParticle.isPlaying);
-        menu.HideReadyMenu();
-        Assert.False(menu.readyParticle.isPlaying);
-        menu.ShowAlarmTimeMenu(10);
-        Assert.Equal("10秒倒计时", menu.AlarmTime);
+        for (int i = 0; i < 3000 && menu.RoundTime != "00:10"; i++)
+            Engine.Step(Play.Frame);
         Assert.Equal(MenuSwitch.AlarmMenu, menu.MenuSwitcher);
-        menu.HideAlarmTimeMenu();
-        Assert.False(menu.alarmParticle.isPlaying);
-        menu.ShowWinnerEffect();
-        Assert.Equal(MenuSwitch.WinnerEffect, menu.MenuSwitcher);
-
-        Play.Run(1);
-        Assert.Equal("00:59", menu.RoundTime);
-        Play.Run(59);
+        Assert.Equal("10秒倒计时", menu.AlarmTime);
+        Play.Run(10);
         Assert.True(Play.Find<RoundTimer>().isGameOver);
         Assert.Equal("00:00", menu.RoundTime);
         Assert.Equal(MenuSwitch.GameOverMenu, menu.MenuSwitcher);
+        Assert.False(menu.uiCamera.activeSelf);
         Assert.Contains("level_failed", WBServiceProvider.Instance.openAds);
     }
-
     [Fact]
-    public void RoyaleResultRanksRewardsAndDoublesOnce()
-    {
-        Play.Load("BattleRoyale");
-        BattleRoyaleViewModel result = BattleRoyaleViewModel.Instance;
-        PlayerMsg player = LocalServerService.Instance.player;
-        bool flew = false;
-        result.FlyTrigger.AddListener(value => flew = value);
-        Assert.Equal(8, result.HoleCount);
-
-        result.OnEnterRoyaleStatistic("", 1);
-        Assert.Equal("<color=#00FF00>1</color>", result.RankInfo);
-        Assert.Contains(result.KillInfo, BattleRoyaleViewModel.RankTopHint);
-        Assert.Equal(100, result.GoldCount);
-        Assert.Equal(120, result.ExpCount);
-        Assert.Equal(100, RewardGetter.Instance.rankInfoRecord.rankCurrencyReward);
-        Assert.Equal("RoyaleStatisticMenu", ScreenManagerEx.Instance.CurrentState);
-        Assert.Equal(new[] { 100, 2, 20 }, new[] { player.Currency, player.Level, player.CurrentLevelExp });
-
-        result.DoubleReward.Execute();
-        result.DoubleReward.Execute();
-        Assert.True(flew && result.DoubleRewardClaim);
-        Assert.Equal(new[] { 200, 2, 140 }, new[] { player.Currency, player.Level, player.CurrentLevelExp });
-
-        // Eight holes left: rank 8 has no row, so the gold and experience shown stay.
-        result.OnEnterRoyaleStatistic("Bob");
-        Assert.Equal("<color=#FFFFFF>8</color>", result.RankInfo);
-        Assert.Equal("Bob", result.KillInfo);
-        Assert.Equal(100, result.GoldCount);
-        Assert.Equal(200, player.Currency);
-    }
-
-    [Fact]
-    public void KillNoticeClosesAfterItsTimeAndAttackWeightGrows()
+    public void RoyaleWinnerSeesEveryKillGetsTheFirstRankOnceAndDoublesItOnce()
     {
         Play.Load("BattleRoyale");
         BattleRoyaleViewModel royale = BattleRoyaleViewModel.Instance;
+        PlayerController player = ScoreViewModel.Instance.player;
+        PlayerMsg server = LocalServerService.Instance.player;
+        bool flew = false;
+        royale.FlyTrigger.AddListener(value => flew = value);
+        royale.battleRoyaleTime = 8;
+        Assert.Equal(8, royale.HoleCount);
 
-        royale.ShowKillInfo("A", "B");
-        Assert.Equal("A<color=white>吞食了</color>B", royale.BattleKillInfo);
-        Play.Run(1.5f);
-        royale.ShowKillInfo("C", "D");
-        Play.Run(1);
-        Assert.True(royale.EnableBattleKill);
-        Play.Run(1.1f);
+        foreach (BattleRoyaleRobot robot in LevelItemManager.Instance.holesContainer.OfType<BattleRoyaleRobot>().ToList())
+        {
+            string name = robot.playerName;
+            robot.transform.position = player.transform.position;
+            Engine.Step(Play.Frame);
+            Assert.True(robot == null);
+            Assert.Equal("Tester<color=white>吞食了</color>" + name, royale.BattleKillInfo);
+        }
+        Assert.Equal(1, royale.HoleCount);
+        Assert.Equal(MenuSwitch.WinnerEffect, GameMenuViewModel.Instance.MenuSwitcher);
+        Assert.Equal("<color=#00FF00>1</color>", royale.RankInfo);
+        Assert.Contains(royale.KillInfo, BattleRoyaleViewModel.RankTopHint);
+        Assert.Equal(new[] { 100, 120 }, new[] { royale.GoldCount, royale.ExpCount });
+        Assert.Equal(100, RewardGetter.Instance.rankInfoRecord.rankCurrencyReward);
+        Assert.Equal("RoyaleStatisticMenu", ScreenManagerEx.Instance.CurrentState);
+        Assert.Equal(new[] { 100, 2, 20 }, new[] { server.Currency, server.Level, server.CurrentLevelExp });
+
+        royale.DoubleReward.Execute();
+        royale.DoubleReward.Execute();
+        Assert.True(flew && royale.DoubleRewardClaim);
+        Assert.Equal(200, server.Currency);
+        Play.Run(2.1f);
         Assert.False(royale.EnableBattleKill);
 
-        royale.battleRoyaleTime = 8;
-        Assert.Equal(Time.time / 8, royale.GetCurrentAttackWeight(), 4);
-        Play.Run(5);
+        // The round's end gives no second result.
+        Play.Run(62);
+        Assert.True(Play.Find<RoundTimer>().isGameOver);
+        Assert.Equal(200, server.Currency);
         Assert.Equal(1, royale.GetCurrentAttackWeight());
     }
 
+    [Fact]
+    public void RoyalePlayerRanksByTheHolesLeftWhenSwallowedAndByTheBoardAtTheEnd()
+    {
+        Play.Load("BattleRoyale");
+        BattleRoyaleViewModel royale = BattleRoyaleViewModel.Instance;
+        PlayerController player = ScoreViewModel.Instance.player;
+        List<BattleRoyaleRobot> robots = LevelItemManager.Instance.holesContainer.OfType<BattleRoyaleRobot>().ToList();
+        string eaten = robots[0].playerName;
+        robots[0].transform.position = player.transform.position;
+        Engine.Step(Play.Frame);
+        robots[1].holeSize = 5;
+        robots[1].transform.position = player.transform.position;
+        Engine.Step(Play.Frame);
+
+        Assert.True(player.IsDead);
+        Assert.Equal(7, royale.Rank);
+        Assert.Equal(eaten, royale.KillInfo);
+        Assert.Equal(6, royale.HoleCount);
+
+        // Alive at the end of a short round, second on the board.
+        Play.Reset();
+        Play.Load("ShortRoyale", () =>
+        {
+            Scenes.Level(false, true);
+            Play.Find<RoundTimer>().roundTime = 2;
+        });
+        royale = BattleRoyaleViewModel.Instance;
+        player = ScoreViewModel.Instance.player;
+        List<ItemInfo> items = LevelItemManager.Instance.elementContainer.Where(i => i.GetItemLevel() == 1).ToList();
+        items[0].score = 2000;
+        LevelItemManager.Instance.holesContainer.OfType<BattleRoyaleRobot>().First().transform.position = items[0].transform.position;
+        items[1].score = 1000;
+        player.transform.position = items[1].transform.position;
+        Play.Run(6);
+        Assert.Equal(MenuSwitch.GameOverMenu, GameMenuViewModel.Instance.MenuSwitcher);
+        Assert.Equal(2, royale.Rank);
+        Assert.Equal(80, royale.GoldCount);
+    }
     [Fact]
     public void SpawnerDealsPointsAvatarsNamesAndWeightsApart()
     {
@@ -166,29 +194,47 @@ public class LevelTests
         List<Tornado> tornados = Engine.SceneObjects().Select(o => o.GetComponent<Tornado>()).Where(t => t != null).ToList();
         Assert.Equal(3, tornados.Count);
         Assert.All(tornados, t => Assert.InRange(t.startLevel, 1, 9));
-        // The wave due as the round ends still comes; none after it.
+        // The wave awaited as the round ends still comes; none after it.
         Play.Run(80);
-        Assert.Equal(9, Engine.SceneObjects().Count(o => o.GetComponent<Tornado>() != null));
+        Assert.Equal(12, Engine.SceneObjects().Count(o => o.GetComponent<Tornado>() != null));
     }
 
     [Fact]
-    public void ItemsDriveSoloProgressLowPolySwapAndPedestrianAnimators()
+    public void PlayerSteersSwallowsItemsOfItsLevelGrowsAndItsLevelReachesTheItems()
     {
         Play.Load("SoloMode");
         LevelItemManager manager = LevelItemManager.Instance;
-        ItemInfo eaten = manager.elementContainer[1];
-        RevivableItemInfo walker = manager.elementContainer.OfType<RevivableItemInfo>().First();
+        PlayerController player = ScoreViewModel.Instance.player;
+        float x = player.transform.position.x;
+        Engine.SetAxis("Horizontal", -1);
+        Play.Run(1);
+        Engine.SetAxis("Horizontal", 0);
+        Assert.Equal(x - 10, player.transform.position.x, 1);
+        Assert.Equal(-1, player.transform.forward.x, 3);
 
-        eaten.Kill();
-        Assert.Equal(1f / 43, SoloGameViewModel.Instance.Progress, 4);
-        Assert.DoesNotContain(eaten, manager.elementContainer);
-        manager.OnPlayerLevelChange(3);
+        ItemInfo big = manager.elementContainer.First(i => i.GetItemLevel() == 2);
+        player.transform.position = big.transform.position;
+        Engine.Step(Play.Frame);
+        Assert.True(big.GetComponent<Rigidbody>().isKinematic);
+
+        ItemInfo small = manager.elementContainer.First(i => i.GetItemLevel() == 1 && i.lowPolyLevel == 3);
+        small.score = 10000;
+        player.transform.position = small.transform.position;
+        Engine.Step(Play.Frame);
+        Assert.Equal(1, GameMenuViewModel.Instance.EatCount);
+        Assert.Equal(10000, ScoreViewModel.Instance.PlayerScore);
+        Assert.Equal(10, player.currentLevel);
+        Assert.Equal(6, player.holeCollider.radius, 3);
+        Assert.Equal(14.5f, player.moveSpeed);
+        Assert.True(player.levelUpEffect.isPlaying);
         Assert.All(manager.elementContainer.Where(i => i.lowPolyLevel == 3),
-            i => Assert.Equal("LowPoly", i.GetComponentInChildren<Renderer>().sharedMaterial.name));
-        manager.OnPlayerLevelChange(10);
-        Assert.False(walker.CurrentAnimator.enabled);
-    }
+            i => Assert.Equal("Normal", i.GetComponentInChildren<Renderer>().sharedMaterial.name));
+        Assert.All(manager.elementContainer.OfType<RevivableItemInfo>(), i => Assert.False(i.CurrentAnimator.enabled));
 
+        Play.Run(1.5f);
+        Assert.True(small == null);
+        Assert.Equal(1f / 43, SoloGameViewModel.Instance.Progress, 4);
+    }
     [Fact]
     public void RemovingDeadItemsKeepsTheLiveOnes()
     {
@@ -226,27 +272,33 @@ public class LevelTests
     }
 
     [Fact]
-    public void MedalGoesToTheLeadingHoleAndBackToTheManager()
+    public void HolesSwallowSmallerHolesTheMedalLeavesTheDeadLeaderAndRobotsRevive()
     {
-        // The leader is named before any hole registers.
-        Play.Load("Medal", () =>
-        {
-            Scenes.Level(false, false);
-            LevelItemManager.Instance.UpdateTopHoleMedal("Tester");
-        });
+        Play.Load("City");
         LevelItemManager manager = LevelItemManager.Instance;
-        PlayerController player = manager.holesContainer.Single(h => h.isPlayer);
-        PlayerController robot = manager.holesContainer.First(h => !h.isPlayer);
-        Assert.Same(player.transform, manager.medal.transform.parent);
-
-        manager.UpdateTopHoleMedal(robot.playerName);
+        ScoreViewModel board = ScoreViewModel.Instance;
+        PlayerController player = board.player;
+        NormalRobot robot = manager.holesContainer.OfType<NormalRobot>().First();
+        ItemInfo item = manager.elementContainer.First(i => i.GetItemLevel() == 1);
+        item.score = 50;
+        robot.transform.position = item.transform.position;
+        Engine.Step(Play.Frame);
+        Assert.Equal(2, robot.currentLevel);
         Assert.Same(robot.transform, manager.medal.transform.parent);
-        robot.ItemDie();
-        Assert.Same(manager.transform, manager.medal.transform.parent);
-        manager.UnregisterHole(robot);
-        Assert.Equal(7, manager.holesContainer.Count);
-    }
 
+        robot.transform.position = player.transform.position;
+        Engine.Step(Play.Frame);
+        Assert.True(robot.IsDead);
+        Assert.Equal(40, board.PlayerScore);
+        Assert.Equal(new[] { 1, 2 }, new[] { board.GetRank(robot.playerName), board.GetRank(player.playerName) });
+        Assert.Same(manager.transform, manager.medal.transform.parent);
+
+        Play.Run(4.1f);
+        Assert.False(robot.IsDead);
+        Assert.Equal(1, robot.currentLevel);
+        Assert.Equal(0.67f, robot.HoleSize, 4);
+        Assert.Equal(8, manager.holesContainer.Count);
+    }
     [Fact]
     public void ScoreIsBoundAndNotified()
     {
@@ -265,7 +317,8 @@ public class LevelTests
     public void ItemDataRegistryLivesWithTheLevel()
     {
         Play.Load("City");
-        Assert.NotNull(ItemsDataInfoGetter.Instance.itemsDataInfoDictionary);
+        Assert.All(LevelItemManager.Instance.elementContainer,
+            item => Assert.Same(item, ItemsDataInfoGetter.Instance.itemsDataInfoDictionary[item.GetComponentInChildren<Collider>()]));
         Play.Load("MainMenu");
         Assert.Null(ItemsDataInfoGetter.Instance);
     }

@@ -151,8 +151,10 @@ public class MainMenuTests
         menu.ViewAd.Execute();
         Assert.Equal(20, player.Currency);
 
-        player.LastRewardTime = TimeUtility.Now().AddMinutes(-5);
-        Play.Run(1);
+        Assert.Equal("04:58", menu.AdRemainTime);
+        Play.Run(298);
+        Assert.Equal(MainMenuViewModel.AdState.CountDown, menu.CurrentAdState);
+        Play.Run(3);
         Assert.Equal(MainMenuViewModel.AdState.Valid, menu.CurrentAdState);
     }
 
@@ -195,7 +197,7 @@ public class MainMenuTests
     public void RankRewardPlaysGoldThenEasesExperienceAndPlaysItOnce()
     {
         player.CurrentLevelExp = 50;
-        RewardGetter.Instance.SetRankRewardInfo(1, 30, 40);
+        RewardGetter.Instance.SetRankRewardInfo(1, 40, 30);
         MainMenuViewModel menu = Open();
         ParticleController particles = ParticleController.Instance;
 

@@ -20,6 +20,7 @@ public class RobotTests
     {
         T hole = UnityEngine.Object.Instantiate(Scenes.Hole<T>(name), new Vector3(x, 0, 0), Quaternion.identity).GetComponent<T>();
         hole.playerName = name;
+        ScoreViewModel.Instance.AddBalckHoleInfo(name, 1, 0, 1);
         return hole;
     }
 
@@ -34,6 +35,8 @@ public class RobotTests
             manager.medal = new GameObject("Medal");
             if (royale) manager.royaleGameVM = Scenes.Add<BattleRoyaleViewModel>("BattleRoyaleViewModel");
             Scenes.Add<EnemyPositionMonitor>("EnemyPositionMonitor");
+            Scenes.Add<ItemsDataInfoGetter>("ItemsDataInfoGetter");
+            Scenes.Add<ScoreViewModel>("ScoreViewModel");
             build();
         });
     }
@@ -55,7 +58,7 @@ public class RobotTests
         Assert.True(near.holeLocked);
         Assert.True(robot.transform.position.x > 4);
 
-        PlayerController big = Hole<PlayerController>("Big", robot.transform.position.x + 1);
+        PlayerController big = Hole<PlayerController>("Big", robot.transform.position.x + 3);
         big.currentLevel = 5;
         near.robotRequireSize = 5;
         float x = robot.transform.position.x;
@@ -119,7 +122,13 @@ public class RobotTests
         Engine.Step(Play.Frame);
         Assert.Equal(0, BattleRoyaleRobot.nbTargetPlayer);
 
+        // Dying while it chases the player drops the chase too.
+        player.isDead = false;
+        for (int i = 0; i < 120 && BattleRoyaleRobot.nbTargetPlayer == 0; i++)
+            Engine.Step(Play.Frame);
+        Assert.Equal(1, BattleRoyaleRobot.nbTargetPlayer);
         robot.ItemDie();
+        Assert.Equal(0, BattleRoyaleRobot.nbTargetPlayer);
         Assert.True(robot == null);
         Assert.Equal(1, BattleRoyaleViewModel.Instance.HoleCount);
         Assert.Empty(EnemyPositionMonitor.Instance.targets);
@@ -143,16 +152,19 @@ public class RobotTests
         BattleRoyaleRobot.nbTargetPlayer = 2;
         Assert.Same(other, Play.Call(robot, "FindClosestHole", true, 100f));
         Assert.Null(Play.Call(robot, "FindClosestHole", true, 4f));
+        BattleRoyaleRobot.nbTargetPlayer = 0;
     }
 
     [Fact]
-    public void RobotStartsAtLevelOneRaisesAStalledItemAndRevivesAfterFourSeconds()
+    public void RobotStartsAtLevelOneAndRaisesAnItemItStallsOn()
     {
         ItemInfo item = null;
         NormalRobot robot = null;
         Lab(false, () =>
         {
+            // Within the robots' size but too big to swallow.
             item = Item(3, 1);
+            item.eatLevel = 2;
             robot = Hole<NormalRobot>("Robot", 0);
             robot.attackWeight = 0;
             robot.targetLockRange = new Vector2(10, 10);
@@ -164,13 +176,5 @@ public class RobotTests
 
         Play.Run(2);
         Assert.Equal(2, item.robotRequireSize);
-
-        robot.currentLevel = 4;
-        robot.ItemDie();
-        Play.Run(3.9f);
-        Assert.True(robot.IsDead);
-        Play.Run(0.2f);
-        Assert.False(robot.IsDead);
-        Assert.Equal(1, robot.currentLevel);
     }
 }

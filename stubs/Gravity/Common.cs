@@ -1,15 +1,18 @@
 // Small working replacements for the maker's common framework: message boxes
-// (Gravity.Common.MessageBox), the clock (Gravity.TimeUtility) and the file system namespace that
-// two menus import without calling anything from it (Gravity.FileSystem).
+// (Gravity.Common.MessageBox), the clock (Gravity.TimeUtility: the program's start plus the engine
+// stand-in's real time, so it follows the stepped frames) and the file system namespace that two
+// menus import without calling anything from it (Gravity.FileSystem).
 using System;
 
 namespace Gravity
 {
     public static class TimeUtility
     {
+        static readonly DateTime started = DateTime.Now;
+
         public static DateTime Now()
         {
-            return DateTime.Now;
+            return started.AddSeconds(UnityEngine.Time.realtimeSinceStartup);
         }
     }
 }

@@ -11,8 +11,8 @@ namespace Gravity.ColorRoad
     {
         public static readonly ScreenManagerEx Instance = new ScreenManagerEx();
 
-        readonly List<KeyValuePair<string, Action>> enterEvents = new List<KeyValuePair<string, Action>>();
-        readonly List<KeyValuePair<string, Action>> leaveEvents = new List<KeyValuePair<string, Action>>();
+        readonly Dictionary<string, Action> enterEvents = new Dictionary<string, Action>();
+        readonly Dictionary<string, Action> leaveEvents = new Dictionary<string, Action>();
 
         public readonly HashSet<string> openPanels = new HashSet<string>();
 
@@ -38,18 +38,19 @@ namespace Gravity.ColorRoad
             openPanels.Remove(name);
         }
 
+        /// <summary>
+        /// A state keeps one pair of handlers: a later registration replaces the earlier.
+        /// </summary>
         public void RegisterStateEvent(string state, Action onEnter, Action onLeave)
         {
-            enterEvents.Add(new KeyValuePair<string, Action>(state, onEnter));
-            leaveEvents.Add(new KeyValuePair<string, Action>(state, onLeave));
+            enterEvents[state] = onEnter;
+            leaveEvents[state] = onLeave;
         }
 
-        static void Fire(List<KeyValuePair<string, Action>> events, string state)
+        static void Fire(Dictionary<string, Action> events, string state)
         {
-            foreach (KeyValuePair<string, Action> pair in events.ToArray())
-            {
-                if (pair.Key == state && pair.Value != null) pair.Value();
-            }
+            Action handler;
+            if (state != null && events.TryGetValue(state, out handler) && handler != null) handler();
         }
     }
 

@@ -1,8 +1,9 @@
-// Stand-in for the game engine's player loop, coroutines, scene loading, time, input and
-// resources: a plain replacement that lets the project's scripts run; it is not the engine. The
-// class Engine holds the stand-in's own entries for the example and the tests: the frame step,
-// prefabs kept out of the scene, scene content registered under a scene name, a key released for
-// one frame and the editor's context menu.
+// Stand-in for the game engine's player loop, coroutines, scene loading, time, input, resources and
+// the little physics the game needs (gravity for a released body, trigger messages between
+// touching colliders): a plain replacement that lets the project's scripts run; it is not the
+// engine. The class Engine holds the stand-in's own entries for the example and the tests: the
+// frame step, prefabs kept out of the scene, scene content registered under a scene name, a key
+// released for one frame, an input axis's value and the editor's context menu.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +17,8 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly HashSet<KeyCode> releasedKeys = new HashSet<KeyCode>();
+        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         internal static int frameCount;
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -50,6 +53,14 @@ namespace UnityEngine
             releasedKeys.Add(key);
         }
 
+        /// <summary>
+        /// The value Input.GetAxis gives for that axis until it is set again.
+        /// </summary>
+        public static void SetAxis(string name, float value)
+        {
+            axes[name] = value;
+        }
+
         public static void RunContextMenu(Component target, string item)
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)
@@ -76,13 +87,15 @@ namespace UnityEngine
             pendingLoads.Clear();
             pendingAwake.Clear();
             releasedKeys.Clear();
+            axes.Clear();
+            touching.Clear();
             Time.Reset();
             Application.quitRequested = false;
         }
 
         /// <summary>
         /// One frame: pending scene loads, then Start for new behaviours, Update for the enabled
-        /// ones on active objects, then the coroutines whose wait is over.
+        /// ones on active objects, physics, then the coroutines whose wait is over.
         /// </summary>
         public static void Step(float seconds)
         {
@@ -112,12 +125,68 @@ namespace UnityEngine
             {
                 if (Runs(behaviour)) Call(behaviour, "Update", null);
             }
+            Fall();
+            Trigger();
             foreach (Coroutine routine in coroutines.ToList())
             {
                 if (routine.Due) routine.Resume();
             }
             coroutines.RemoveAll(routine => routine.stopped);
             releasedKeys.Clear();
+        }
+
+        /// <summary>
+        /// A body with gravity on and not kinematic gains 9.81 units/s of downward speed each
+        /// second; there is no ground.
+        /// </summary>
+        static void Fall()
+        {
+            foreach (Rigidbody body in SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<Rigidbody>())
+            {
+                if (!body.useGravity || body.isKinematic)
+                {
+                    body.velocity = Vector3.zero;
+                    continue;
+                }
+                body.velocity = body.velocity + new Vector3(0, -9.81f * Time.deltaTime, 0);
+                body.transform.position = body.transform.position + body.velocity * Time.deltaTime;
+            }
+        }
+
+        /// <summary>
+        /// Two active colliders, at least one a trigger, touch while the position of one lies inside
+        /// the other; both objects hear OnTriggerEnter when a pair starts touching and
+        /// OnTriggerExit when it stops. A pair with a collider gone or inactive is dropped unheard.
+        /// </summary>
+        static void Trigger()
+        {
+            List<Collider> colliders = SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components)
+                .OfType<Collider>().OrderBy(c => c.GetInstanceID()).ToList();
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    if ((a.isTrigger || b.isTrigger) && (a.Contains(b.transform.position) || b.Contains(a.transform.position)))
+                        now.Add((a, b));
+                }
+            }
+            foreach ((Collider a, Collider b) in now.Where(pair => !touching.Contains(pair)).ToList())
+                Touch(a, b, "OnTriggerEnter");
+            foreach ((Collider a, Collider b) in touching.Where(pair => !now.Contains(pair)).ToList())
+                Touch(a, b, "OnTriggerExit");
+            touching = now;
+        }
+
+        /// <summary>
+        /// Each side hears the message while both are still there: the first may swallow the other.
+        /// </summary>
+        static void Touch(Collider a, Collider b, string message)
+        {
+            Func<bool> bothThere = () => a && b && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy;
+            if (bothThere()) SendMessage(a.gameObject, message, b, SendMessageOptions.DontRequireReceiver);
+            if (bothThere()) SendMessage(b.gameObject, message, a, SendMessageOptions.DontRequireReceiver);
         }
 
         internal static void LoadScene(string name, bool additive)
@@ -306,6 +375,7 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(parent == null ? original.name + "(Clone)" : original.name);
             copy.tag = original.tag;
+            copy.layer = original.layer;
             copy.SetActive(original.activeSelf);
             copy.transform.SetParent(parent);
             copy.transform.localPosition = original.transform.localPosition;
@@ -445,6 +515,15 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key)
         {
             return Engine.releasedKeys.Contains(key);
+        }
+
+        /// <summary>
+        /// The value the host set with Engine.SetAxis, 0 before.
+        /// </summary>
+        public static float GetAxis(string axisName)
+        {
+            float value;
+            return Engine.axes.TryGetValue(axisName, out value) ? value : 0;
         }
     }
 

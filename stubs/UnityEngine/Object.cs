@@ -1,6 +1,5 @@
 // Stand-in for the game engine's object model (UnityEngine.Object and GameObject): a plain
-// replacement that lets the project's scripts run; it is not the engine, and it has no physics or
-// rendering.
+// replacement that lets the project's scripts run; it is not the engine, and it has no rendering.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,6 +54,7 @@ namespace UnityEngine
         bool active = true;
 
         public string tag = "Untagged";
+        public int layer;
         public Transform transform { get; private set; }
 
         public GameObject(string name = "GameObject")

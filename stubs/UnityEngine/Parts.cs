@@ -1,22 +1,47 @@
 // Stand-in for the game engine's built-in components, assets, UI, attributes and enums: plain
-// holders of state that let the project's scripts run; no physics, rendering or animation.
+// holders of state that let the project's scripts run; no rendering or animation. Colliders only
+// hold a volume around their object's position for the frame step's trigger messages (a plain
+// collider is a point), and a rigid body only falls; there is no collision.
 using System;
 
 namespace UnityEngine
 {
     public class Collider : Component
     {
+        public bool isTrigger;
+
+        internal virtual bool Contains(Vector3 point)
+        {
+            return false;
+        }
     }
 
     public class SphereCollider : Collider
     {
         public float radius = 0.5f;
+
+        internal override bool Contains(Vector3 point)
+        {
+            return (point - transform.position).sqrMagnitude <= radius * radius;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 size = Vector3.one;
+
+        internal override bool Contains(Vector3 point)
+        {
+            Vector3 offset = point - transform.position;
+            return Math.Abs(offset.x) <= size.x / 2 && Math.Abs(offset.y) <= size.y / 2 && Math.Abs(offset.z) <= size.z / 2;
+        }
     }
 
     public class Rigidbody : Component
     {
         public bool useGravity = true;
         public bool isKinematic;
+        internal Vector3 velocity;
     }
 
     public class Material : Object
