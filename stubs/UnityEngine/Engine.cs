@@ -141,7 +141,7 @@ namespace UnityEngine
         /// </summary>
         static void Fall()
         {
-            foreach (Rigidbody body in SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<Rigidbody>())
+            foreach (Rigidbody body in ActiveComponents().OfType<Rigidbody>())
             {
                 if (!body.useGravity || body.isKinematic)
                 {
@@ -160,8 +160,7 @@ namespace UnityEngine
         /// </summary>
         static void Trigger()
         {
-            List<Collider> colliders = SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components)
-                .OfType<Collider>().OrderBy(c => c.GetInstanceID()).ToList();
+            List<Collider> colliders = ActiveComponents().OfType<Collider>().OrderBy(c => c.GetInstanceID()).ToList();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
             {
@@ -205,10 +204,17 @@ namespace UnityEngine
             return objects.Where(go => go.inScene);
         }
 
+        /// <summary>
+        /// The components of the scene's active objects.
+        /// </summary>
+        internal static IEnumerable<Component> ActiveComponents()
+        {
+            return SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components);
+        }
+
         static List<MonoBehaviour> Running(bool started)
         {
-            return SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components)
-                .OfType<MonoBehaviour>().Where(b => b.enabled && b.awoken && b.started == started).ToList();
+            return ActiveComponents().OfType<MonoBehaviour>().Where(b => b.enabled && b.awoken && b.started == started).ToList();
         }
 
         static bool Runs(MonoBehaviour behaviour)

@@ -42,8 +42,7 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            return Engine.SceneObjects().Where(go => go.activeInHierarchy)
-                .SelectMany(go => go.components).FirstOrDefault(type.IsInstanceOfType);
+            return Engine.ActiveComponents().FirstOrDefault(type.IsInstanceOfType);
         }
     }
 
