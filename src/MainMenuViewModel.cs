@@ -513,6 +513,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
     void OnDestroy()
     {
         BindingManager.Instance.RemoveSource(this);
+        RewardGetter.Instance.rankInfoRecord = null;
 
         ClientService.Instance.ReplyClaimNormalRewardEvent -= Instance_ReplyClaimNormalRewardEvent;
 

@@ -1,5 +1,6 @@
 /// <summary>
-/// Keeps the reward of the last ranked round for the main menu; null before any.
+/// Keeps the reward of the last ranked round for the next main menu, which drops it when it closes;
+/// null when there is none to show.
 /// </summary>
 public class RewardGetter
 {

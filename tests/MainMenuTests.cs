@@ -211,5 +211,13 @@ public class MainMenuTests
         particles.expFx.Stop();
         Play.Run(1);
         Assert.False(particles.expFx.isPlaying);
+
+        Play.Load("City");
+        menu = Open();
+        particles = ParticleController.Instance;
+        Play.Run(1);
+        Assert.False(particles.goldFx.isPlaying);
+        Assert.False(particles.expFx.isPlaying);
+        Assert.Equal(0.5f, menu.ExpProgress);
     }
 }
