@@ -24,6 +24,8 @@ public class BattleRoyaleRobot : BaseRobot
 
     protected override void OnUpdate()
     {
+        UpdateWaitTimer();
+
         if (isDead)
         {
             // Releases the chase on death so the shared count does not leak.
@@ -226,12 +228,13 @@ public class BattleRoyaleRobot : BaseRobot
     }
 
     /// <summary>
-    /// Unlike the base robot, battle royale robots never revive; they give back the medal and leave
-    /// the registry and the scene.
+    /// Unlike the base robot, battle royale robots never revive; they give back the medal and the
+    /// item they hold, and leave the registry and the scene.
     /// </summary>
     public override void ItemDie()
     {
         LevelItemManager.Instance.DettachMedal(this);
+        ReleaseCloseTarget();
         LevelItemManager.Instance.UnregisterHole(this);
         EnemyPositionMonitor.Instance.RemoveTarget(this);
         Destroy(gameObject);

@@ -136,7 +136,7 @@ public class ItemInfo : MonoBehaviour, IItemsDataInfo, IEqualityComparer, IEqual
 
     /// <summary>
     /// Battle royale items are deactivated rather than destroyed so LevelItemManager can queue and
-    /// revive them.
+    /// revive them; one that the queue revives at once is no longer dead and stays active.
     /// </summary>
     public virtual void Kill() {
         isDead = true;
@@ -149,7 +149,7 @@ public class ItemInfo : MonoBehaviour, IItemsDataInfo, IEqualityComparer, IEqual
 
         if (!reviveInRoyaleMode) {
             Destroy(gameObject);
-        } else {
+        } else if (isDead) {
             gameObject.SetActive(false);
         }
     }

@@ -3,10 +3,11 @@ using UnityEngine;
 public class ItemTransparent : MonoBehaviour {
     void OnTriggerEnter(Collider other)
     {
-        if (!other.CompareTag("Item"))
+        if (!other.CompareTag("Item") || other.transform.parent == null)
             return;
 
-        // Item colliders sit on a child; the SetMaterial component lives on the parent.
+        // Item colliders sit on a child; the SetMaterial component lives on the parent, and a
+        // collider with no parent has none.
         SetMaterial setMaterial = other.transform.parent.GetComponent<SetMaterial>();
         if (setMaterial == null)
             return;
@@ -17,7 +18,7 @@ public class ItemTransparent : MonoBehaviour {
 
     void OnTriggerExit(Collider other)
     {
-        if (!other.CompareTag("Item"))
+        if (!other.CompareTag("Item") || other.transform.parent == null)
             return;
 
         SetMaterial setMaterial = other.transform.parent.GetComponent<SetMaterial>();

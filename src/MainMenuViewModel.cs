@@ -555,8 +555,8 @@ public class MainMenuViewModel : BindableMonoBehaviour
             return;
         }
 
-        flagItemList = new ObservableList<FlagItemModel>();
-        currentFlagIcon = PlayerCharacter.Instance.PlayerMsg.FlagName;
+        FlagItemList = new ObservableList<FlagItemModel>();
+        CurrentFlagIcon = PlayerCharacter.Instance.PlayerMsg.FlagName;
 
         foreach (string flagName in flags)
         {
@@ -712,7 +712,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
     void ViewRewardAd()
     {
         // Only a Valid state may start the ad; setting None right after blocks repeated taps while
-        // it plays.
+        // it plays, and an ad that can't be shown or isn't finished gives Valid back.
         if(currentAdState != AdState.Valid)
         {
             return;
@@ -724,6 +724,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
         AdvertisementItem adData = GameDataSet.Instance.GetAdvertisementItemData(AdCategory.Reward);
         if (!AdvertisementManager.Instance.IsRewardVideoAvailable(adData.AdSceneID))
         {
+            CurrentAdState = AdState.Valid;
             return;
         }
 
@@ -744,6 +745,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
                     break;
 
                 default:
+                    CurrentAdState = AdState.Valid;
                     break;
             }
         });
@@ -795,7 +797,8 @@ public class MainMenuViewModel : BindableMonoBehaviour
         PlayerRankInfoRecord record = RewardGetter.Instance.rankInfoRecord;
         if (record == null)
         {
-            ExpProgress = temp / levelExp;
+            // Experience past the last level in the table shows a full bar.
+            ExpProgress = levelExp > 0 ? temp / levelExp : 1;
         }
         else
         {
@@ -910,9 +913,10 @@ public class MainMenuViewModel : BindableMonoBehaviour
 
     void GameExit()
     {
+        // Set before the platform is asked, so its answer can clear it.
+        pressEscapeKey = true;
         OpenExitGameAd();
         ServiceProviderManager.Instance.ExitGame();
-        pressEscapeKey = false;
     }
 
     void OnGameExitComplete(bool isExit)

@@ -269,6 +269,15 @@ public class LevelTests
         Assert.Contains(items[0], manager.elementContainer);
         Assert.Equal(start, items[0].transform.position);
         Assert.False(items[1].gameObject.activeSelf);
+
+        // With a count of 1 an eaten item comes back at once.
+        Play.Load("BattleRoyale");
+        manager = LevelItemManager.Instance;
+        manager.royaleReviveCount = 1;
+        ItemInfo item = manager.elementContainer.First(i => i.reviveInRoyaleMode);
+        item.Kill();
+        Assert.True(item.gameObject.activeSelf);
+        Assert.Contains(item, manager.elementContainer);
     }
 
     [Fact]

@@ -173,6 +173,16 @@ public class MainMenuTests
         Assert.Equal(MainMenuViewModel.AdState.Invalid, menu.CurrentAdState);
         menu.ViewAd.Execute();
         Assert.Equal(0, LocalServerService.Instance.player.Currency);
+
+        // A video that can't be shown leaves the button for a later try.
+        Play.Reset();
+        menu = Open();
+        AdvertisementManager.Instance.rewardVideoAvailable = false;
+        menu.ViewAd.Execute();
+        Assert.Equal(MainMenuViewModel.AdState.Valid, menu.CurrentAdState);
+        AdvertisementManager.Instance.rewardVideoAvailable = true;
+        menu.ViewAd.Execute();
+        Assert.Equal(20, LocalServerService.Instance.player.Currency);
     }
 
     [Fact]

@@ -177,4 +177,23 @@ public class RobotTests
         Play.Run(2);
         Assert.Equal(2, item.robotRequireSize);
     }
+
+    [Fact]
+    public void RoyaleRobotLeavesAnItemBelowItThatItStallsOn()
+    {
+        ItemInfo item = null;
+        BattleRoyaleRobot robot = null;
+        Lab(true, () =>
+        {
+            item = Item(3, 1, -1);
+            item.eatLevel = 2;
+            Item(-20, 1);
+            robot = Hole<BattleRoyaleRobot>("Robot", 0);
+            robot.targetLockRange = new Vector2(10, 10);
+        });
+
+        Play.Run(2);
+        Assert.Equal(2, item.robotRequireSize);
+        Assert.True(robot.transform.position.x < 2);
+    }
 }
