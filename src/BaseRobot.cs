@@ -51,9 +51,9 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
         {
             // The size bump sticks on the item, so repeated stalls push it out of reach of every
             // robot below the new size.
-            if (closeEatableTarget != null && closeEatableTarget is ItemInfo)
+            if (closeEatableTarget is ItemInfo item)
             {
-                (closeEatableTarget as ItemInfo).robotRequireSize++;
+                item.robotRequireSize++;
             }
             reachTarget = false;
             changeTargetTimer = 0;
@@ -64,7 +64,7 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
     /// Robots always restart at level 1; pipe and collider use 0.67 of the hole scale, e.g. scale 2
     /// gives pipe scale 1.34 and holeSize originalHoleSize * 1.34.
     /// </summary>
-    protected override void InitilizeLevelInfo()
+    protected override void InitializeLevelInfo()
     {
         currentLevel = 1;
         experience = 0;
@@ -140,16 +140,16 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
     }
 
     /// <summary>
-    /// Despite the local names, this keeps the item with the largest squared distance, starting
-    /// from float.MinValue so any live candidate wins.
+    /// Keeps the item with the largest squared distance, starting from float.MinValue so any live
+    /// candidate wins.
     /// </summary>
     protected Transform FindFurthestTarget()
     {
         List<ItemInfo> itemList = LevelItemManager.Instance.elementContainer;
         List<int> removedIndex = LevelItemManager.Instance.removedIndex;
         removedIndex.Clear();
-        ItemInfo closestItem = null;
-        float shortestDist = float.MinValue;
+        ItemInfo furthestItem = null;
+        float longestDist = float.MinValue;
         int containerSize = itemList.Count;
         Vector3 current = transform.position;
         for (int index = 0; index < containerSize; index++)
@@ -173,15 +173,15 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
             if (itemPosition.y - transform.position.y > 2) continue;
             //选择最远的物品
             float dist = (itemPosition - current).sqrMagnitude;
-            if (dist <= shortestDist)
+            if (dist <= longestDist)
                 continue;
 
-            closestItem = item;
+            furthestItem = item;
 
-            shortestDist = dist;
+            longestDist = dist;
         }
         LevelItemManager.Instance.RemoveUnusedItem();
-        return closestItem != null ? closestItem.transform : null;
+        return furthestItem != null ? furthestItem.transform : null;
     }
 
     /// <summary>
@@ -259,11 +259,11 @@ public class BaseRobot : PlayerController, IPositionMonitorTarget
             if (hole == null) continue;
             if (hole == this) continue;
             if (hole.GetItemLevel() <= currentLevel) continue;
-            float m_dist = (hole.transform.position - transform.position).sqrMagnitude;
-            if (m_dist > checkDis) continue;
-            if (m_dist > shortestDist) continue;
+            float dist = (hole.transform.position - transform.position).sqrMagnitude;
+            if (dist > checkDis) continue;
+            if (dist > shortestDist) continue;
             closestHole = hole;
-            shortestDist = m_dist;
+            shortestDist = dist;
         }
         return closestHole != null;
     }

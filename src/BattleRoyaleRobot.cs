@@ -184,13 +184,13 @@ public class BattleRoyaleRobot : BaseRobot
         }
     }
 
-    private PlayerController FindClosestHole(bool targetPlayersPriorty = false, float distanceMax = 0)
+    private PlayerController FindClosestHole(bool targetPlayerPriority = false, float distanceMax = 0)
     {
         var holeContainer = LevelItemManager.Instance.holesContainer;
         // At most two robots prioritise the player at once.
         if (nbTargetPlayer >= 2)
         {
-            targetPlayersPriorty = false;
+            targetPlayerPriority = false;
         }
         PlayerController closestHole = null;
         float shortestDist = float.MaxValue;
@@ -199,13 +199,13 @@ public class BattleRoyaleRobot : BaseRobot
             if (hole == null || hole == this) continue;
             if (hole.HoleSize >= holeSize) continue;
             if (hole.IsDead) continue;
-            float m_dist = (hole.transform.position - transform.position).sqrMagnitude;
-            if (m_dist > distanceMax) continue;
-            if (m_dist >= shortestDist) continue;
-            shortestDist = m_dist;
+            float dist = (hole.transform.position - transform.position).sqrMagnitude;
+            if (dist > distanceMax) continue;
+            if (dist >= shortestDist) continue;
+            shortestDist = dist;
             closestHole = hole;
             //优先找玩家的问题
-            if (targetPlayersPriorty && hole.isPlayer)
+            if (targetPlayerPriority && hole.isPlayer)
             {
                 break;
             }
@@ -233,7 +233,7 @@ public class BattleRoyaleRobot : BaseRobot
     /// </summary>
     public override void ItemDie()
     {
-        LevelItemManager.Instance.DettachMedal(this);
+        LevelItemManager.Instance.DetachMedal(this);
         ReleaseCloseTarget();
         LevelItemManager.Instance.UnregisterHole(this);
         EnemyPositionMonitor.Instance.RemoveTarget(this);

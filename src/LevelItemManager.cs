@@ -215,7 +215,7 @@ public class LevelItemManager : MonoBehaviour {
         topHole.AttachMedal(medal);
     }
 
-    public void DettachMedal(PlayerController hole) {
+    public void DetachMedal(PlayerController hole) {
         if (topHole != hole)
             return;
 

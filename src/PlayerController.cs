@@ -60,7 +60,7 @@ public class PlayerController : MonoBehaviour
     protected virtual void OnStart()
     {
         LevelItemManager.Instance.RegisterHole(this);
-        InitilizeLevelInfo();
+        InitializeLevelInfo();
     }
 
     /// <summary>
@@ -214,7 +214,7 @@ public class PlayerController : MonoBehaviour
     /// Picture, pipe and collider follow the current level's hole scale, e.g. scale 2 gives
     /// holeSize originalHoleSize * 2.
     /// </summary>
-    protected virtual void InitilizeLevelInfo()
+    protected virtual void InitializeLevelInfo()
     {
         holeItemData = GameDataSet.Instance.GetHoleData(currentLevel);
         blackHolePic.transform.localScale = holeItemData.HoleScale * Vector3.one;
@@ -232,13 +232,13 @@ public class PlayerController : MonoBehaviour
     public virtual void ItemDie()
     {
         isDead = true;
-        LevelItemManager.Instance.DettachMedal(this);
+        LevelItemManager.Instance.DetachMedal(this);
     }
 
     public void ItemRevive()
     {
         isDead = false;
-        InitilizeLevelInfo();
+        InitializeLevelInfo();
     }
 
     public void AttachMedal(GameObject medal)
