@@ -58,13 +58,13 @@ public class BlackHoleCreater : MonoBehaviour
             wholeWeight += config.weight;
         }
 
-        var lastPropability = 0f;
+        var lastProbability = 0f;
         foreach (var prefab in enemyPrefabs)
         {
             // Turns weights into a cumulative distribution, e.g. weights 1 and 3 give 0.25 and
             // 1.0.
-            prefab.propability = lastPropability + prefab.weight / wholeWeight;
-            lastPropability = prefab.propability;
+            prefab.probability = lastProbability + prefab.weight / wholeWeight;
+            lastProbability = prefab.probability;
         }
         validAvatarContainer = new List<string>();
         randomAvatarContainer = new List<string>();
@@ -98,9 +98,9 @@ public class BlackHoleCreater : MonoBehaviour
                 var height = createPositions[0].position.y;
                 // The sphere sample is flattened onto the first spawn point's height, giving a
                 // disc of radius 130.
-                var posditp = UnityEngine.Random.insideUnitSphere * TornadoSpawnRange;
-                posditp.y = height;
-                var instance = Instantiate(tornadoPrefab, posditp, Quaternion.identity);
+                var spawnPosition = UnityEngine.Random.insideUnitSphere * TornadoSpawnRange;
+                spawnPosition.y = height;
+                var instance = Instantiate(tornadoPrefab, spawnPosition, Quaternion.identity);
                 var tornado = instance.GetComponent<Tornado>();
                 // Tornado start level is 1 to 9; the int Range excludes 10.
                 tornado.startLevel = UnityEngine.Random.Range(1, 10);
@@ -133,11 +133,11 @@ public class BlackHoleCreater : MonoBehaviour
             string playerName =
                 GetRandomName();
 
-            var propability = UnityEngine.Random.Range(0f, 1f);
+            var probability = UnityEngine.Random.Range(0f, 1f);
             // First entry whose cumulative value reaches the roll.
-            var prefab = enemyPrefabs.Find(x => propability <= x.propability).prefab;
+            var prefab = enemyPrefabs.Find(x => probability <= x.probability).prefab;
             CreateEnemyBlackHole(GetRandomIndex(), prefab, playerName);
-            ScoreViewModel.Instance.AddBalckHoleInfo(playerName, 1, 0, 1);
+            ScoreViewModel.Instance.AddBlackHoleInfo(playerName, 1, 0, 1);
         }
     }
 
@@ -160,19 +160,19 @@ public class BlackHoleCreater : MonoBehaviour
         {
             EnemyPositionMonitor.Instance.centerTarget = player.transform;
         }
-        int randomQuaternion = UnityEngine.Random.Range(0, 4);
-        player.transform.rotation = Quaternion.Euler(0f, randomQuaternion * 90, 0);
+        int quarterTurns = UnityEngine.Random.Range(0, 4);
+        player.transform.rotation = Quaternion.Euler(0f, quarterTurns * 90, 0);
         ScoreViewModel.Instance.SetPlayerInfo(PlayerCharacter.Instance.PlayerName, 1, 0);
-        ScoreViewModel.Instance.AddBalckHoleInfo(
+        ScoreViewModel.Instance.AddBlackHoleInfo(
             PlayerCharacter.Instance.PlayerName, 1, 0, 1);
-        FollowBlackHoleMenuViewModel.Instance.AddPlayerBalckHoleInfo(
+        FollowBlackHoleMenuViewModel.Instance.AddPlayerBlackHoleInfo(
             PlayerCharacter.Instance.PlayerName,
             PlayerCharacter.Instance.Level,
-            GetIconBgName(), GetIconName());
-        var revomeIndex = nameDataList.IndexOf(player.playerName);
-        if (revomeIndex != -1)
+            GetIconBgName(), GetIconIndex());
+        var removeIndex = nameDataList.IndexOf(player.playerName);
+        if (removeIndex != -1)
         {
-            nameDataList.RemoveAt(revomeIndex);
+            nameDataList.RemoveAt(removeIndex);
         }
         ScoreViewModel.Instance.player = player;
     }
@@ -200,13 +200,12 @@ public class BlackHoleCreater : MonoBehaviour
         }
         return null;
     }
-    private int GetIconName(bool isPlayer = true)
+    private int GetIconIndex(bool isPlayer = true)
     {
         if (!isPlayer)
             return -1;
         // Star index inside the badge, 0 to 2, e.g. level 5 gives 1.
-        var level = (PlayerCharacter.Instance.Level - 1) % 3;
-        return level;
+        return (PlayerCharacter.Instance.Level - 1) % 3;
     }
 
     void CreateEnemyBlackHole(int index, GameObject prefab, string enemyName)
@@ -258,7 +257,7 @@ public class BlackHoleCreater : MonoBehaviour
     {
         public GameObject prefab;
         public float weight;
-        internal float propability;
+        internal float probability;
     }
 
     [Serializable]

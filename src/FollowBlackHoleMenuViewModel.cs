@@ -73,7 +73,7 @@ public class FollowBlackHoleMenuViewModel : BindableMonoBehaviour
         BindingManager.Instance.RemoveSource(this);
     }
 
-    public void AddPlayerBalckHoleInfo(string name, int playerLevel, string iconBg, int icon)
+    public void AddPlayerBlackHoleInfo(string name, int playerLevel, string iconBg, int icon)
     {
         PlayerName = name;
         Level = playerLevel;

@@ -87,7 +87,7 @@ public class ScoreViewModel : BindableMonoBehaviour
         BindingManager.Instance.RemoveSource(this);
     }
 
-    public void AddBalckHoleInfo(string name, int level, int score, int rank)
+    public void AddBlackHoleInfo(string name, int level, int score, int rank)
     {
         blackHoleList.Add(new BlackHoleInfo { Name = name, Level = level, Score = score, Rank = rank });
     }

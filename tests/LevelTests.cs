@@ -182,7 +182,7 @@ public class LevelTests
         Assert.Equal("ICON_dengji_01", FollowBlackHoleMenuViewModel.Instance.IconBgName);
         Assert.Same(player.transform, EnemyPositionMonitor.Instance.centerTarget);
         Assert.Equal(7, EnemyPositionMonitor.Instance.targets.Count);
-        Assert.Equal(new[] { 0.25f, 1f }, Play.Find<BlackHoleCreater>().enemySpawnConfig[0].enemyConfig.Select(c => c.propability));
+        Assert.Equal(new[] { 0.25f, 1f }, Play.Find<BlackHoleCreater>().enemySpawnConfig[0].enemyConfig.Select(c => c.probability));
     }
 
     [Fact]

@@ -20,7 +20,7 @@ public class RobotTests
     {
         T hole = UnityEngine.Object.Instantiate(Scenes.Hole<T>(name), new Vector3(x, 0, 0), Quaternion.identity).GetComponent<T>();
         hole.playerName = name;
-        ScoreViewModel.Instance.AddBalckHoleInfo(name, 1, 0, 1);
+        ScoreViewModel.Instance.AddBlackHoleInfo(name, 1, 0, 1);
         return hole;
     }
 
