@@ -41,16 +41,16 @@ public class HumanRevive : MonoBehaviour {
 
 	private void CreateHuman()
 	{
-		int rNum = Random.Range(0, itemPrefabs.Length);
-		int rHNum = Random.Range(0, humanBornPositions.Length);
+		int prefabIndex = Random.Range(0, itemPrefabs.Length);
+		int positionIndex = Random.Range(0, humanBornPositions.Length);
 
-		GameObject temp = (GameObject)Instantiate(itemPrefabs[rNum], humanBornPositions[rHNum].position, Quaternion.identity);
-		RevivableItemInfo reviveInfo = temp.GetComponentInChildren<RevivableItemInfo>();
+		GameObject human = Instantiate(itemPrefabs[prefabIndex], humanBornPositions[positionIndex].position, Quaternion.identity);
+		RevivableItemInfo reviveInfo = human.GetComponentInChildren<RevivableItemInfo>();
 		// The next road point wraps to 0 past the last one, e.g. with 5 points a spawn at index 4
 		// heads for index 0.
-		if(rHNum + 1 < humanBornPositions.Length)
+		if(positionIndex + 1 < humanBornPositions.Length)
 		{
-			reviveInfo.theNextRoadPointIndex = rHNum + 1;
+			reviveInfo.theNextRoadPointIndex = positionIndex + 1;
 		}
 		else
 		{
