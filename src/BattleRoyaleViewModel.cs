@@ -202,8 +202,8 @@ public class BattleRoyaleViewModel : BindableMonoBehaviour
     {
         // Match progress from 0 to 1, e.g. 75 seconds into a 150-second match gives 0.5; stays at
         // 1 after that.
-        float progress = Time.time - startTime;
-        return Mathf.Min(1, progress / battleRoyaleTime);
+        float elapsedTime = Time.time - startTime;
+        return Mathf.Min(1, elapsedTime / battleRoyaleTime);
     }
 
     /// <summary>
@@ -260,7 +260,7 @@ public class BattleRoyaleViewModel : BindableMonoBehaviour
     }
     #endregion
 
-    #region Private Fileds
+    #region Private Fields
     bool doubleRewardClaim;
     private int rank;
 

@@ -439,7 +439,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
         });
 
 
-        OnClickSetting = new RelayCommand(OnClikSettingButton);
+        OnClickSetting = new RelayCommand(OnClickSettingButton);
         OnCloseSetting = new RelayCommand(OnCloseSettingButton);
         OnClickElse = new RelayCommand(OnCloseSettingButton);
 
@@ -689,9 +689,9 @@ public class MainMenuViewModel : BindableMonoBehaviour
         }
     }
 
-    void Instance_ReplyClaimNormalRewardEvent(int args, InventoryResult resiult)
+    void Instance_ReplyClaimNormalRewardEvent(int args, InventoryResult result)
     {
-        if (resiult == InventoryResult.Success)
+        if (result == InventoryResult.Success)
         {
             CurrentAdState = AdState.CountDown;
             // Any running tick is stopped first so two coroutines never update the countdown at
@@ -772,7 +772,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
         Dictionary<int, PlayerLevelData> playerLevelList = GameDataSet.Instance.playerLevelDataDictionary;
 
 
-        float temp = PlayerCharacter.Instance.TotalExp;
+        float remainExp = PlayerCharacter.Instance.TotalExp;
 
         int level = 0;
         // Walks the levels in dictionary order, taking off each level's requirement until the
@@ -783,14 +783,14 @@ public class MainMenuViewModel : BindableMonoBehaviour
             int currentLevelExp = info.Value.Experience;
 
             level = info.Key;
-            if (temp < currentLevelExp)
+            if (remainExp < currentLevelExp)
             {
                 levelExp = currentLevelExp;
                 break;
             }
             else
             {
-                temp -= info.Value.Experience;
+                remainExp -= info.Value.Experience;
             }
         }
 
@@ -798,7 +798,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
         if (record == null)
         {
             // Experience past the last level in the table shows a full bar.
-            ExpProgress = levelExp > 0 ? temp / levelExp : 1;
+            ExpProgress = levelExp > 0 ? remainExp / levelExp : 1;
         }
         else
         {
@@ -811,9 +811,9 @@ public class MainMenuViewModel : BindableMonoBehaviour
 
             // After the swap, ExpProgress holds the value before the reward and aimAscend holds
             // the target that ExpAscendEffect eases toward.
-            float temp1 = ExpProgress;
+            float targetProgress = ExpProgress;
             ExpProgress -= aimAscend;
-            aimAscend = temp1;
+            aimAscend = targetProgress;
         }
 
         UpdatePlayerIcon(level);
@@ -876,7 +876,7 @@ public class MainMenuViewModel : BindableMonoBehaviour
         }
     }
 
-    void OnClikSettingButton()
+    void OnClickSettingButton()
     {
         ScreenManagerEx.Instance.OpenPanel("SettingMessageBox");
     }
@@ -896,8 +896,6 @@ public class MainMenuViewModel : BindableMonoBehaviour
         {
             return;
         }
-
-        float currentExp = PlayerCharacter.Instance.NextLevelExp;
 
         // The animation stops within 0.01 of the target and then plays the experience effect once.
         if (aimAscend - ExpProgress < 0.01f)
