@@ -94,8 +94,8 @@ public class LevelItemManager : MonoBehaviour {
             }
         }
 
-        if (target is IAnimatedItem) {
-            manAnimators.Add(target as IAnimatedItem);
+        if (target is IAnimatedItem animatedItem) {
+            manAnimators.Add(animatedItem);
         }
 
         UpdateProgress();
@@ -105,8 +105,8 @@ public class LevelItemManager : MonoBehaviour {
 		eatenCount++;
 		elementContainer.Remove (target);
 
-		if (target is IAnimatedItem) {
-			manAnimators.Remove(target as IAnimatedItem);
+		if (target is IAnimatedItem animatedItem) {
+			manAnimators.Remove(animatedItem);
 		}
 
         if (target.lowPolyLevel != 0 && optimizeContainer.ContainsKey(target.lowPolyLevel)) {
